@@ -76,9 +76,8 @@ namespace NakedObjects.Boot {
         private static void LogException2(Exception exception) {
             var type = ExceptionType.Application;
             var t = new StackTrace(exception);
-            // An exception that was never thrown has no frames, so last becomes -1 here.
-            int last = t.FrameCount - 1;
-            Type reflectedType = t.GetFrame(last).GetMethod().ReflectedType;
+            // Frame 0 is where the exception was thrown; one that was never thrown has no frames.
+            Type reflectedType = t.GetFrame(0).GetMethod().ReflectedType;
 
             if (reflectedType != null) {
                 string nameSpace = reflectedType.Namespace;
