@@ -26,7 +26,7 @@ namespace NakedObjects.Boot {
 
         /// <summary>
         /// Concurrency and update failures become database errors, an InvokeException is unwrapped
-        /// to its inner cause, and everything else is classified by LogException2.
+        /// to its inner cause, and everything else is classified by ClassifyAndLogException.
         /// </summary>
         public static void LogException(Exception exception, bool alwaysUpload) {
             Exception inner = exception.InnerException;
@@ -48,7 +48,7 @@ namespace NakedObjects.Boot {
                 LogException(inner, alwaysUpload);
             }
             else {
-                LogException2(exception);
+                ClassifyAndLogException(exception);
             }
         }
 
@@ -73,7 +73,7 @@ namespace NakedObjects.Boot {
         /// The deepest recorded frame is where the exception was thrown, and its declaring
         /// namespace decides the type when the exception class does not.
         /// </summary>
-        private static void LogException2(Exception exception) {
+        private static void ClassifyAndLogException(Exception exception) {
             var type = ExceptionType.Application;
             var t = new StackTrace(exception);
             // Frame 0 is where the exception was thrown; one that was never thrown has no frames.

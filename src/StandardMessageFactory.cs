@@ -58,14 +58,14 @@ namespace NakedObjects.Boot {
                 DialogResult result = MessageBox.Show(message, Resources.NakedObjects.UploadTitle, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
                 // The No branch shows the outer exception's full trace even when the summary
                 // showed the inner one.
-                string stackTrace2 = ExceptionUtils.GetFullStackTrace(exception);
+                string fullStackTrace = ExceptionUtils.GetFullStackTrace(exception);
                 if (result == DialogResult.Yes) {
                     // Upload rethrows an UploadException after reporting it, so a failed upload
                     // propagates out of ShowException.
                     upload.Upload();
                 }
                 else if (result == DialogResult.No) {
-                    message = exception.Message + "\n\n" + stackTrace2;
+                    message = exception.Message + "\n\n" + fullStackTrace;
                     MessageBox.Show(message, exception.GetType().FullName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
@@ -76,27 +76,27 @@ namespace NakedObjects.Boot {
         }
 
         public void Message(string title, string message, MessageIcon icon) {
-            MessageBoxIcon icon2;
+            MessageBoxIcon messageBoxIcon;
             switch (icon) {
                 case MessageIcon.Error:
-                    icon2 = MessageBoxIcon.Error;
+                    messageBoxIcon = MessageBoxIcon.Error;
                     break;
                 case MessageIcon.Exclamation:
-                    icon2 = MessageBoxIcon.Exclamation;
+                    messageBoxIcon = MessageBoxIcon.Exclamation;
                     break;
                 case MessageIcon.Warning:
-                    icon2 = MessageBoxIcon.Warning;
+                    messageBoxIcon = MessageBoxIcon.Warning;
                     break;
                 case MessageIcon.None:
-                    icon2 = MessageBoxIcon.None;
+                    messageBoxIcon = MessageBoxIcon.None;
                     break;
                 // ConcurrencyError and Help have no matching case and fall through to the
                 // information icon.
                 default:
-                    icon2 = MessageBoxIcon.Information;
+                    messageBoxIcon = MessageBoxIcon.Information;
                     break;
             }
-            MessageBox.Show(message, title, MessageBoxButtons.OK, icon2);
+            MessageBox.Show(message, title, MessageBoxButtons.OK, messageBoxIcon);
         }
 
         public void Help(string title, string helpText) {
