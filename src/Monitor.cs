@@ -46,15 +46,15 @@ namespace NakedObjects.Boot {
             writer.WriteLine("<BODY>");
             writer.WriteLine("<h1>" + encodedHeading + "</h1>");
             var sb = new StringBuilder("<p>");
-            string[] args = NakedObjectsSystem.DebugOptions();
-            for (int i = 0; i < args.Length; i++) {
+            string[] options = NakedObjectsSystem.DebugOptions();
+            for (int i = 0; i < options.Length; i++) {
                 if (i > 0) {
                     sb.Append(" | ");
                 }
                 sb.Append("<a href=\"monitor?");
-                sb.Append(HttpUtility.UrlEncode(args[i]));
+                sb.Append(HttpUtility.UrlEncode(options[i]));
                 sb.Append("\">");
-                sb.Append(HttpUtility.HtmlEncode(args[i]));
+                sb.Append(HttpUtility.HtmlEncode(options[i]));
                 sb.Append("</a>");
             }
             sb.Append("</p>");
@@ -65,8 +65,8 @@ namespace NakedObjects.Boot {
             // the target, which must be set before a page is written.
             if (heading.Equals("Events")) {
                 int count = 0;
-                foreach (MonitorEvent o in events) {
-                    writer.WriteLine((count++) + ". " + o);
+                foreach (MonitorEvent monitorEvent in events) {
+                    writer.WriteLine((count++) + ". " + monitorEvent);
                 }
             }
             else {
